@@ -61,7 +61,7 @@ namespace CyveDex.Tests
 			get { return ((Values.Value)knob.Value).ToDouble(); }
 		}
 
-		private static bool RedNear(Bitmap b, double x, double y)
+		internal static bool RedNear(Bitmap b, double x, double y)
 		{
 			for(int i = (int)x - 3; i <= x + 3; i++)
 				for(int j = (int)y - 3; j <= y + 3; j++)
