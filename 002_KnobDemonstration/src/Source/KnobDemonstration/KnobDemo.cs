@@ -541,7 +541,8 @@ namespace KnobDemonstration{
 		{
 			ListViewItem channelItem = getSelectedListViewItem(this.listViewChannels, 
 				e);		
-			this.listViewChannels.DoDragDrop(channelItem, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Scroll);
+			if (channelItem != null)
+				this.listViewChannels.DoDragDrop(channelItem.Name, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Scroll);
 			
 		}
 
