@@ -16,8 +16,14 @@ namespace CyveDex.Demonstration
 
 		public string Title
 		{
-			get { return this.Text; }
-			set { this.Text = value; }
+			get
+			{
+				return this.Text;
+			}
+			set
+			{
+				this.Text = value;
+			}
 		}
 
 		public void LoadHTMLDoc(string path)

@@ -21,9 +21,29 @@ namespace CyveDex.Controls
 			this.color = color;
 		}
 
-		public double Minimum { get { return minimum; } }
-		public double Maximum { get { return maximum; } }
-		public Color Color { get { return color; } }
+		public double Minimum
+		{
+			get
+			{
+				return minimum;
+			}
+		}
+
+		public double Maximum
+		{
+			get
+			{
+				return maximum;
+			}
+		}
+
+		public Color Color
+		{
+			get
+			{
+				return color;
+			}
+		}
 	}
 
 	///<summary>A circular scale: its angles are in degrees clockwise from the top, its radius a proportion of the half-size.</summary>
@@ -58,41 +78,83 @@ namespace CyveDex.Controls
 
 		public double Minimum
 		{
-			get { return minimum; }
-			set { minimum = value; OnPropertyChanged("Minimum"); }
+			get
+			{
+				return minimum;
+			}
+			set
+			{
+				minimum = value;
+				OnPropertyChanged("Minimum");
+			}
 		}
 
 		public double Maximum
 		{
-			get { return maximum; }
-			set { maximum = value; OnPropertyChanged("Maximum"); }
+			get
+			{
+				return maximum;
+			}
+			set
+			{
+				maximum = value;
+				OnPropertyChanged("Maximum");
+			}
 		}
 
 		[DefaultValue(225.0)]
 		public double ZeroAngle
 		{
-			get { return zeroAngle; }
-			set { zeroAngle = value; OnPropertyChanged("ZeroAngle"); }
+			get
+			{
+				return zeroAngle;
+			}
+			set
+			{
+				zeroAngle = value;
+				OnPropertyChanged("ZeroAngle");
+			}
 		}
 
 		[DefaultValue(270.0)]
 		public double SweepAngle
 		{
-			get { return sweepAngle; }
-			set { sweepAngle = value; OnPropertyChanged("SweepAngle"); }
+			get
+			{
+				return sweepAngle;
+			}
+			set
+			{
+				sweepAngle = value;
+				OnPropertyChanged("SweepAngle");
+			}
 		}
 
 		[DefaultValue(false)]
 		public bool AntiClockwise
 		{
-			get { return antiClockwise; }
-			set { antiClockwise = value; OnPropertyChanged("AntiClockwise"); }
+			get
+			{
+				return antiClockwise;
+			}
+			set
+			{
+				antiClockwise = value;
+				OnPropertyChanged("AntiClockwise");
+			}
 		}
 
 		public Threshold[] Thresholds
 		{
-			get { return thresholds; }
-			set { thresholds = value; OnPropertyChanged("Thresholds"); }
+			get
+			{
+				return thresholds;
+			}
+			set
+			{
+				thresholds = value;
+				OnPropertyChanged("Thresholds");
+			}
 		}
 
 		public double ValueToFraction(double value)

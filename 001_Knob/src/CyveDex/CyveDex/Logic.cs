@@ -13,14 +13,28 @@ namespace CyveDex.Logic.Channels
 		///<summary>The standard numeric format (such as "N") in which a Display shows the value.</summary>
 		public string Format
 		{
-			get { return format; }
-			set { format = value; OnPropertyChanged("Format"); }
+			get
+			{
+				return format;
+			}
+			set
+			{
+				format = value;
+				OnPropertyChanged("Format");
+			}
 		}
 
 		public int DecimalDigits
 		{
-			get { return decimalDigits; }
-			set { decimalDigits = value; OnPropertyChanged("DecimalDigits"); }
+			get
+			{
+				return decimalDigits;
+			}
+			set
+			{
+				decimalDigits = value;
+				OnPropertyChanged("DecimalDigits");
+			}
 		}
 	}
 
@@ -39,8 +53,15 @@ namespace CyveDex.Logic.Channels
 
 		public string Text
 		{
-			get { return text; }
-			set { text = value; OnPropertyChanged("Text"); }
+			get
+			{
+				return text;
+			}
+			set
+			{
+				text = value;
+				OnPropertyChanged("Text");
+			}
 		}
 
 		public override void Connect()

@@ -14,15 +14,29 @@ namespace CyveDex.Servers.Simulate
 		///<summary>Seconds.</summary>
 		public double Period
 		{
-			get { return period; }
-			set { period = value; OnPropertyChanged("Period"); }
+			get
+			{
+				return period;
+			}
+			set
+			{
+				period = value;
+				OnPropertyChanged("Period");
+			}
 		}
 
 		///<summary>Seconds.</summary>
 		public double Phase
 		{
-			get { return phase; }
-			set { phase = value; OnPropertyChanged("Phase"); }
+			get
+			{
+				return phase;
+			}
+			set
+			{
+				phase = value;
+				OnPropertyChanged("Phase");
+			}
 		}
 
 		///<summary>The wave at a fraction (0..1) of its period, as a fraction (0..1) of its range.</summary>
