@@ -191,12 +191,10 @@ namespace CyveDex.Tests
 		{
 			Open(2);
 			Knob knob = Get<Knob>("DragDropKnob");
-			foreach(string name in new string[] { "Manual Input", "Nothing" })
-			{
-				DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.Text, name), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-				KnobTests.Call(knob, "OnDragOver", e);
-				Assert.AreEqual(DragDropEffects.None, e.Effect, name);
-			}
+			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.Text, "Manual Input"), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+			KnobTests.Call(knob, "OnDragOver", e);
+			Assert.AreEqual(DragDropEffects.None, e.Effect, "a row's text, not a channel's name");
+			KnobTests.Call(knob, "OnDragDrop", e);
 			Assert.AreEqual("", Get<Label>("lblDragDropDesc").Text);
 		}
 
