@@ -221,6 +221,7 @@ namespace CyveDex.Tests
 			Assert.AreNotEqual(0, ValueOf("KnobEngineSpeed"));
 			Get<Knob>("KnobSetFlow").Value = 70.0;
 			Assert.AreEqual(70, ValueOf("KnobFuelFlow"));
+			Assert.AreEqual(70, ((Channels.IChannel)Get<Configuration>("configuration").Children.GetObject("FuelFlowSetpoint")).Value.ToDouble());
 
 			Get<TabControl>("tabControl").SelectedIndex = 1;
 			Assert.IsNull(Get<Knob>("KnobEngineSpeed").SourceChannel);

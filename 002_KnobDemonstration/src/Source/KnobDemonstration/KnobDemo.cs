@@ -230,7 +230,7 @@ namespace KnobDemonstration{
 			#endregion Create Fuel Flow
 
 			// Set up link
-			KnobSetFlow.Destination = "Fuel Flow";
+			KnobSetFlow.Destination = "FuelFlowSetpoint";
 
 			// Set up channels
 			KnobCurrent.Source = "Current";
