@@ -87,6 +87,20 @@ namespace CyveDex.Tests
 				knob.DrawToBitmap(b, new Rectangle(0, 0, 200, 200));
 				Assert.IsTrue(RedNear(b, 100, 55), "indicator at 25 of 50");
 				Assert.IsFalse(RedNear(b, 100 - 45 * 0.924, 100 - 45 * 0.383));
+
+				knob.KnobColor = Color.Green;
+				knob.ResetKnobColor();
+				knob.ResetScale();
+				knob.DrawToBitmap(b, new Rectangle(0, 0, 200, 200));
+				Assert.AreEqual(Color.LightSteelBlue.ToArgb(), b.GetPixel(100, 80).ToArgb(), "reset colour");
+				Assert.AreEqual(0.63, Field(knob.Scale, "radius"));
+				bool painted = false;
+				knob.Paint += delegate { painted = true; };
+				Application.DoEvents();
+				painted = false;
+				knob.Scale.Maximum = 50;
+				Application.DoEvents();
+				Assert.IsTrue(painted, "a change to the reset scale is drawn");
 			}
 		}
 
@@ -146,7 +160,7 @@ namespace CyveDex.Tests
 			Assert.AreEqual(100, KnobValue, "dead zone nearer Maximum");
 			knob.Scale.AntiClockwise = true;
 			Mouse("OnMouseMove", 90);
-			Assert.AreEqual(16.7, KnobValue, 1);
+			Assert.AreEqual(50, KnobValue, 1);
 			Mouse("OnMouseUp", 90);
 
 			knob.Scale.AntiClockwise = false;
