@@ -170,7 +170,7 @@ namespace KnobDemonstration{
 			Sinewave.Maximum = 800.0;
 			Sinewave.Period = 2;
 			Sinewave.Phase = 5;			
-			ConfigureChannelDetails(Sinewave, "Engine Speed", (double) 0, (double) 800, "Engine Speed", "rpm", this.listViewChannels);
+			ConfigureChannelDetails(Sinewave, "Engine Speed", 0, 800, "Engine Speed", "rpm", this.listViewChannels);
 			#endregion Configure Engine Speed Knob
 
 			#region Configure Oil Pressure Knob
@@ -179,7 +179,7 @@ namespace KnobDemonstration{
 			SawTooth.Maximum = 100;
 			SawTooth.Period = 5;
 			SawTooth.Phase = 10;
-			ConfigureChannelDetails(SawTooth, "Oil Pressure", (double) 0, (double) 100, "Oil Pressure", "kPa g", this.listViewChannels);
+			ConfigureChannelDetails(SawTooth, "Oil Pressure", 0, 100, "Oil Pressure", "kPa g", this.listViewChannels);
 			#endregion Configure Oil Pressure Knob
 
 			#region Configure Room Temperature Channels
@@ -189,7 +189,7 @@ namespace KnobDemonstration{
 			Sinewave.Minimum = 19.5;
 			Sinewave.Period = 20;
 			Sinewave.Phase = 7;
-			ConfigureChannelDetails(Sinewave, "Room Temperature", (double) 0, (double) 100, "Room Temperature", "°C", this.listViewChannels);
+			ConfigureChannelDetails(Sinewave, "Room Temperature", 0, 100, "Room Temperature", "°C", this.listViewChannels);
 			#endregion Configure Room Temperature Channels
 
 			#region Configure Current Channels
@@ -197,7 +197,7 @@ namespace KnobDemonstration{
 			CyveDex.Servers.Simulate.TriangleWave Triangle = (CyveDex.Servers.Simulate.TriangleWave) configuration.Children.GetObject("Current");
 			Triangle.Maximum = 100;
 			Triangle.Period = 20;
-			ConfigureChannelDetails(Triangle, "Current", (double) 0, (double) 100, "Current", "mA", this.listViewChannels);
+			ConfigureChannelDetails(Triangle, "Current", 0, 100, "Current", "mA", this.listViewChannels);
 			#endregion Configure Current Channels
 
 
@@ -206,7 +206,7 @@ namespace KnobDemonstration{
 			Sinewave = (CyveDex.Servers.Simulate.SineWave) configuration.Children.GetObject("Volts");
 			Sinewave.Period = 5;
 			Sinewave.Maximum = 100;
-			ConfigureChannelDetails(Sinewave, "Volts", (double) 0, (double) 100, "Volts", "V", this.listViewChannels);
+			ConfigureChannelDetails(Sinewave, "Volts", 0, 100, "Volts", "V", this.listViewChannels);
 			#endregion Configure Volts Channels
 
 			#region Create Fuel Flow Setpoint [link]
@@ -223,7 +223,7 @@ namespace KnobDemonstration{
 			#region  Create Fuel Flow
 			configuration.Children.Add("Fuel Flow", new CyveDex.Logic.Channels.NumericExpression());
 			CyveDex.Logic.Channels.NumericExpression Fuel = (CyveDex.Logic.Channels.NumericExpression) configuration.Children.GetObject("Fuel Flow");
-			ConfigureChannelDetails(Fuel, "Fuel Flow", (double) 0, (double) 100, "Fuel Flow", "Kg / Hr", this.listViewChannels);
+			ConfigureChannelDetails(Fuel, "Fuel Flow", 0, 100, "Fuel Flow", "Kg / Hr", this.listViewChannels);
 			
 			// Set formula
 			Fuel.Text = "FuelFlowSetpoint";
@@ -247,7 +247,7 @@ namespace KnobDemonstration{
 			configuration.Children.Add("dialDragDropLinkChannel", new CyveDex.Channels.NumericChannel());
 			CyveDex.Channels.NumericChannel LinkChannel = (CyveDex.Channels.NumericChannel) configuration.Children.GetObject("dialDragDropLinkChannel");
 
-			ConfigureChannelDetails(LinkChannel, "Manual Input", (double) 0, (double) 100, "Manual Input", "", this.listViewChannels);
+			ConfigureChannelDetails(LinkChannel, "Manual Input", 0, 100, "Manual Input", "", this.listViewChannels);
 
 			// Link channel to KnobDragDrop control
 			this.DragDropKnob.DestinationChannel = LinkChannel;
@@ -412,8 +412,7 @@ namespace KnobDemonstration{
 		}
 		private void chkenableThresholds_CheckedChanged(object sender, System.EventArgs e)
 		{
-			bool value = true;
-			enableThresholds(this.chkenableThresholds.Checked == value, this.knobStandard.Scale);
+			enableThresholds(this.chkenableThresholds.Checked, this.knobStandard.Scale);
 		}
 		private void setBorderStyle(object sender, System.EventArgs e)
 		{
